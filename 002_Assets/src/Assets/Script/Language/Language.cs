@@ -1,0 +1,32 @@
+using System;
+using UnityEngine;
+
+public class LanguageProcess
+{
+    private static string[] Texts = null;
+    public static string GetText(LangMessage lang,params string[] datas)
+    {
+        Init();
+        string data = Texts[(int)lang];
+        for (int i = 0; i < datas.Length; i++)
+        {
+            data = data.Replace("%"+(i+1), datas[i]);
+        }
+        return data;
+    }
+    private static void Init()
+    {
+        if (Texts != null)
+        {
+            return;
+        }
+        Texts = new string[(int)LangMessage.ExitInStock + 1];
+        Texts[(int)LangMessage.RoomNickName_Exist] = "\" %1 \"\n此昵称已存在，请重新输入!";
+        Texts[(int)LangMessage.RoomNickName_Vulgar] = "\" %1 \"\n昵称包含不雅文字，请重新输入!";
+        Texts[(int)LangMessage.RoomNickName_CreateFail] = "\" %1 \"\n昵称建立失败，请重新输入!";
+        Texts[(int)LangMessage.RoomNickName_Special] = "\" %1 \"\n昵称含有特殊字元，请重新输入!";
+        Texts[(int)LangMessage.RoomNickName_TooLong] = "\" %1 \"\n昵称过长，请重新输入!";
+        Texts[(int)LangMessage.RoomNickName_Confirm] = "\" %1 \"\n确认是否取此昵称?";
+        Texts[(int)LangMessage.ExitInStock] = "没有可用渔捞!\n是否要提前结束游戏?";
+    }
+}
