@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DyGame.ClientLib;
-using DyGame.CommonData;
+using DyGameClientLib;
+using DyCommonData;
 
 
 //玩家流程控制類別
@@ -60,7 +60,7 @@ public class PlayerProcess : MonoBehaviour
         //設定圖示
         GameObject iconObject = this.transform.Find("icon").gameObject;
         //如果是電腦玩家 就不需要頭像了
-        iconObject.SetActive(GameProcess.GameMode != PlayerModeType.AI);
+        iconObject.SetActive(GameProcess.GameMode != (int)PlayerModeType.AI);
         if (iconObject.activeSelf)
         {
             UIProcess_Base.SetTexture(iconObject, string.Empty + player.ID + "p");

@@ -75,11 +75,11 @@ public class UIProcess_MainMenu : UIProcess_Base {
             SubMenu.Show();
         } else if (Index == 1) {
             SoundProcess.SoundPlay(SoundType.MenuSound, "voc_menu_ok");
-            SetSubMenu(UIProcess.MenuProcess[(int)UIMenuType.Charge]);            
+            SetSubMenu(UIProcess.MenuProcess[(int)UIMenuType.Shop]);            
             SubMenu.Show();
         } else if (Index == 2) {
             SoundProcess.SoundPlay(SoundType.MenuSound, "voc_menu_ok");
-            SetSubMenu(UIProcess.MenuProcess[(int)UIMenuType.SettingPanel]);
+            SetSubMenu(UIProcess.MenuProcess[(int)UIMenuType.Setting]);
             SubMenu.Show();
         } else if (Index == 3) {   //ranking
             SoundProcess.SoundPlay(SoundType.MenuSound, "voc_menu_ok");
@@ -90,7 +90,7 @@ public class UIProcess_MainMenu : UIProcess_Base {
             UIProcess_Message.Show(UIMessageType.ExitGame, this);            
         } else if (Index == 9) {    //Rules
             SoundProcess.SoundPlay(SoundType.MenuSound, "voc_rules");
-            SetSubMenu(UIProcess.MenuProcess[(int)UIMenuType.GameIntroduce]);
+            SetSubMenu(UIProcess.MenuProcess[(int)UIMenuType.Help]);
             SubMenu.Show();
         }
         return -1;

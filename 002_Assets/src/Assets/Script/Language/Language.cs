@@ -20,13 +20,13 @@ public class LanguageProcess
         {
             return;
         }
-        Texts = new string[(int)LangMessage.ExitInStock + 1];
-        Texts[(int)LangMessage.RoomNickName_Exist] = "\" %1 \"\n此昵称已存在，请重新输入!";
-        Texts[(int)LangMessage.RoomNickName_Vulgar] = "\" %1 \"\n昵称包含不雅文字，请重新输入!";
-        Texts[(int)LangMessage.RoomNickName_CreateFail] = "\" %1 \"\n昵称建立失败，请重新输入!";
-        Texts[(int)LangMessage.RoomNickName_Special] = "\" %1 \"\n昵称含有特殊字元，请重新输入!";
-        Texts[(int)LangMessage.RoomNickName_TooLong] = "\" %1 \"\n昵称过长，请重新输入!";
-        Texts[(int)LangMessage.RoomNickName_Confirm] = "\" %1 \"\n确认是否取此昵称?";
-        Texts[(int)LangMessage.ExitInStock] = "没有可用渔捞!\n是否要提前结束游戏?";
+        Texts = new string[(int)LangMessage.Max];
+        Texts[(int)LangMessage.SetNicknameRepeat] = "\" %1 \"\n此昵称已存在，请重新输入!";
+        Texts[(int)LangMessage.SetNicknameFilter] = "\" %1 \"\n昵称包含不雅文字，请重新输入!";
+        Texts[(int)LangMessage.SetNicknameError] = "\" %1 \"\n昵称建立失败，请重新输入!";
+        Texts[(int)LangMessage.SetNicknameSymbol] = "\" %1 \"\n昵称含有特殊字元，请重新输入!";
+        Texts[(int)LangMessage.SetNicknameLong] = "\" %1 \"\n昵称过长，请重新输入!";
+        Texts[(int)LangMessage.SetNicknameConform] = "\" %1 \"\n确认是否取此昵称?";
+        Texts[(int)LangMessage.ConformNoItem] = "没有可用渔捞!\n是否要提前结束游戏?";
     }
 }

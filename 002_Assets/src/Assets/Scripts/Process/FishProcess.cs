@@ -7,7 +7,7 @@ public class FishProcess : MonoBehaviour
     static Hashtable FishAnims = new Hashtable();
 
     // 鱼的当前位置
-    public PathPostion NowPostion = null;
+    public PathPostion NowPostion = new PathPostion();
     // 鱼的数据结构
     public FishData Fish = null;
 

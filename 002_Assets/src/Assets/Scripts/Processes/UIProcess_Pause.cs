@@ -8,11 +8,11 @@ public class UIProcess_Pause : UIProcess_Base
 
     private void Awake()
     {
-        Buttons = new UIProcess_Base.UIButton[4];
-        Buttons[0] = new UIProcess_Base.UIButton(0, base.transform.Find("btn/btn_continue").gameObject, "btn_continue", "btn_continue_click");
-        Buttons[1] = new UIProcess_Base.UIButton(0, base.transform.Find("btn/btn_pause_renew").gameObject, "btn_pause_renew", "btn_pause_renew_click");
-        Buttons[2] = new UIProcess_Base.UIButton(0, base.transform.Find("btn/btn_primary menu").gameObject, "btn_primary menu", "btn_primary menu_click");
-        Buttons[3] = new UIProcess_Base.UIButton(0, base.transform.Find("btn/btn_Leave the game").gameObject, "btn_Leave the game", "btn_Leave the game_click");
+        Buttons = new UIButton[4];
+        Buttons[0] = new UIButton(0, base.transform.Find("btn/btn_continue").gameObject, "btn_continue", "btn_continue_click");
+        Buttons[1] = new UIButton(0, base.transform.Find("btn/btn_pause_renew").gameObject, "btn_pause_renew", "btn_pause_renew_click");
+        Buttons[2] = new UIButton(0, base.transform.Find("btn/btn_primary menu").gameObject, "btn_primary menu", "btn_primary menu_click");
+        Buttons[3] = new UIButton(0, base.transform.Find("btn/btn_Leave the game").gameObject, "btn_Leave the game", "btn_Leave the game_click");
         this.ButtonCount = this.Buttons.Length;
         this.BackIndex = 0;
         if (base.animation == null)

@@ -10,7 +10,7 @@ public class UIProcess_Ranking : UIProcess_Base
 
     private void Awake()
     {
-        Buttons = new UIProcess_Base.UIButton[0];
+        Buttons = new UIButton[0];
         ButtonCount = Buttons.Length;
         BackIndex = 0;
         OnStart(UIMenuType.Ranking);

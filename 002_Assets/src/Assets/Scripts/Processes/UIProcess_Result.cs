@@ -11,9 +11,9 @@ public class UIProcess_Result : UIProcess_Base
 
     private void Awake()
     {
-        Buttons = new UIProcess_Base.UIButton[2];
-        Buttons[0] = new UIProcess_Base.UIButton(0, base.transform.Find("button/replay").gameObject, "buttons/replay_n", "buttons/replay_d");
-        Buttons[1] = new UIProcess_Base.UIButton(0, base.transform.Find("button/menu").gameObject, "buttons/back_to_menus_n", "buttons/back_to_menus_d");
+        Buttons = new UIButton[2];
+        Buttons[0] = new UIButton(0, base.transform.Find("button/replay").gameObject, "buttons/replay_n", "buttons/replay_d");
+        Buttons[1] = new UIButton(0, base.transform.Find("button/menu").gameObject, "buttons/back_to_menus_n", "buttons/back_to_menus_d");
         ButtonCount = Buttons.Length;
         BackIndex = 1;
         OnStart(UIMenuType.Result);
@@ -61,7 +61,7 @@ public class UIProcess_Result : UIProcess_Base
         else
         {
             UITool.SetObjectActive(base.transform.Find("button/replay").gameObject, true);
-            this.Buttons[0] = new UIProcess_Base.UIButton(0, base.transform.Find("button/replay").gameObject, "buttons/replay_n", "buttons/replay_d");
+            this.Buttons[0] = new UIButton(0, base.transform.Find("button/replay").gameObject, "buttons/replay_n", "buttons/replay_d");
         }
         base.Show();
         int score = 0;

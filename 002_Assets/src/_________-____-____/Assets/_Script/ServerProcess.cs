@@ -15,7 +15,7 @@ public class ServerProcess : MonoBehaviour
     //---------------------------------------
     private static bool IsVirtualServer = false;
     private static bool IsSendLog = false;
-    private static string ServerName = "203.0.113.10";
+    private static string ServerName = Environment.GetEnvironmentVariable("SWIMFISH_SERVER") ?? "203.0.113.10";
     //---------------------------------------
     public static bool IsAutoLogin = false;
     public static bool IsConnect = false;
@@ -708,7 +708,7 @@ public class ServerProcess : MonoBehaviour
                 int WorkResult = 0;
                 int.TryParse(Datas[1], out WorkResult);
                 Debug.Log("ShopStatus = " + (UIMessageType)WorkResult);
-                UIProcess_Message.Show((UIMessageType)WorkResult, UIProcess.MenuProcess[(int)UIProcess.MenuType.Shop]);
+                UIProcess_Message.Show((UIMessageType)WorkResult, UIProcess.MenuProcess[(int)UIMenuType.Shop]);
             }
             else if (Command == "ShopResult")
             {
