@@ -255,7 +255,7 @@ namespace UnityEngine
                 if (b != null) Call(b, "OnApplicationQuit");
         }
 
-        // what a person would see: textured objects, text meshes, this frame's GUI, the sounds playing
+        // what a person would see: the shown prefab copies (panels), textured objects, text meshes, this frame's GUI, the sounds playing
         public static string ScreenText()
         {
             StringBuilder sb = new StringBuilder();
@@ -273,6 +273,7 @@ namespace UnityEngine
         static void Draw(GameObject o, string path, StringBuilder sb, List<AudioSource> sounds)
         {
             if (!o.activeSelf) return;
+            if (o.copyRoot) sb.Append(path + "\n");
             foreach (Component c in o.components)
             {
                 Renderer r = c as Renderer;
@@ -281,6 +282,9 @@ namespace UnityEngine
                 TextMesh t = c as TextMesh;
                 if (t != null && !string.IsNullOrEmpty(t.text))
                     sb.Append(path + " text=\"" + t.text + "\"\n");
+                Camera cam = c as Camera;
+                if (cam != null && cam.enabled)
+                    sb.Append("[camera] " + path + "\n");
                 AudioSource a = c as AudioSource;
                 if (a != null && a.isPlaying)
                     sounds.Add(a);

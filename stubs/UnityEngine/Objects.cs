@@ -29,6 +29,7 @@ namespace UnityEngine
             GameObject prefab = (GameObject)original;
             GameObject copy = new GameObject(prefab.name + "(Clone)");
             copy.inCopy = true;
+            copy.copyRoot = true;
             List<MonoBehaviour> added = new List<MonoBehaviour>();
             foreach (Type t in prefab.scripts ?? new Type[0])
                 added.Add((MonoBehaviour)copy.Add(t));
@@ -45,7 +46,7 @@ namespace UnityEngine
     {
         internal List<Component> components = new List<Component>();
         internal bool active = true;
-        internal bool inCopy, inScene;
+        internal bool inCopy, inScene, copyRoot;
         internal Type[] scripts;
         Transform tr;
 
