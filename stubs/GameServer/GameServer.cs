@@ -52,6 +52,7 @@ public class GameServer
             throw new InvalidOperationException("GameServer: port " + LoadBalancePort + " is in use.");
         }
         GamePort = Game.LocalPort;
+        lock (RankingDataSet.LockObject) RankingDataSet.Refresh(Storage.ReadRanking(), Storage.ReadLevelUserCount());
         IsRunning = true;
         LoopThread = new Thread(Loop) { IsBackground = true, Name = "GameServer" };
         LoopThread.Start();

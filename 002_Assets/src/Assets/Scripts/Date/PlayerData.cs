@@ -387,7 +387,7 @@ public class RankingDataSet
 	public static object LockObject = new object ();
 	public static System.Collections.Generic.List<UserData> NPCList = new System.Collections.Generic.List<UserData> ();
 	
-	static DateTime CheckTime = DateTime.Now;
+	static DateTime CheckTime = DateTime.MinValue;
 	
 	public static bool CheckRefresh ()
 	{
