@@ -255,7 +255,7 @@ namespace UnityEngine
                 if (b != null) Call(b, "OnApplicationQuit");
         }
 
-        // what a person would see: the shown prefab copies (panels), textured objects, text meshes, this frame's GUI, the sounds playing
+        // what a person would see: the shown prefab copies (panels) and their blank marks, textured objects, text meshes, this frame's GUI, the sounds playing
         public static string ScreenText()
         {
             StringBuilder sb = new StringBuilder();
@@ -274,6 +274,8 @@ namespace UnityEngine
         {
             if (!o.activeSelf) return;
             if (o.copyRoot) sb.Append(path + "\n");
+            else if (o.inCopy && o.components.Count == 1 && o.transform.children.Count == 0)
+                sb.Append(path + " pos=(" + F(o.transform.position.x) + "," + F(o.transform.position.y) + ")\n");
             foreach (Component c in o.components)
             {
                 Renderer r = c as Renderer;

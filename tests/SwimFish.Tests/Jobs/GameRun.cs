@@ -14,10 +14,12 @@ public sealed class GameRun : IDisposable
     readonly List<string> Output = new List<string>();
     readonly string Dir = Path.Combine(Path.GetTempPath(), "swimfish-" + Guid.NewGuid().ToString("N"));
 
-    public GameRun(long userID, string prefs = null)
+    // prefsFile: a PlayerPrefs file that outlives this run (settings kept across two boots); else one in the run's folder
+    public GameRun(long userID, string prefs = null, string prefsFile = null)
     {
         Directory.CreateDirectory(Dir);
-        if (prefs != null) File.WriteAllText(Path.Combine(Dir, "prefs.txt"), prefs);
+        prefsFile = prefsFile ?? Path.Combine(Dir, "prefs.txt");
+        if (prefs != null) File.WriteAllText(prefsFile, prefs);
         ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "SwimFish.dll") + "\"");
         info.RedirectStandardInput = true;
         info.RedirectStandardOutput = true;
@@ -26,7 +28,7 @@ public sealed class GameRun : IDisposable
         info.StandardOutputEncoding = Encoding.UTF8;
         info.Environment["SWIMFISH_SERVER"] = "127.0.0.1";
         info.Environment["SWIMFISH_SCREEN"] = Path.Combine(Dir, "screen.txt");
-        info.Environment["SWIMFISH_PREFS"] = Path.Combine(Dir, "prefs.txt");
+        info.Environment["SWIMFISH_PREFS"] = prefsFile;
         Game = new Process { StartInfo = info };
         Game.OutputDataReceived += (s, e) =>
         {

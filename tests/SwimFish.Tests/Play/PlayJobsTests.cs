@@ -93,6 +93,7 @@ public class PlayJobsTests
             game.WaitScreen("UI_GameStart/ok");
             game.Cmd("Enter");
             game.WaitScreen("UI_Gaming/time_003");
+            for (int i = 0; i < 50 && Number(game, "player1/score_0") != 0; i++) System.Threading.Thread.Sleep(200);
             Assert.Equal(0, Number(game, "player1/score_0"));
         });
     }
