@@ -147,7 +147,6 @@ namespace UnityEngine
         public Transform transform { get { return go.transform; } }
         public Renderer renderer { get { return go.renderer; } }
         public Animation animation { get { return go.animation; } }
-        public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
     }
 
     public class Transform : Component
