@@ -64,10 +64,11 @@ namespace SwimFish.Tests.Data
             Assert.Equal(new[] { late, d, null }, new[] { set.Fishs[0], set.Fishs[1], set.Fishs[2] });
 
             set.RemoveFish(late);
-            Assert.Equal(1, set.Count);
-            Assert.Same(d, set.Fishs[0]);
-            Assert.Null(set.Fishs[1]);
             Assert.False(late.IsActive);
+            Assert.Same(d, set.Fishs[1]);
+            Assert.Equal(string.Empty, set.Check(end));
+            Assert.Equal(1, set.Count);
+            Assert.Equal(new[] { d, null }, new[] { set.Fishs[0], set.Fishs[1] });
 
             set.Clear();
             for (int i = 0; i < set.Fishs.Length; i++)
@@ -162,7 +163,7 @@ namespace SwimFish.Tests.Data
 
             Assert.Contains("CatchFish=1=" + f.ID, output);
             Assert.Equal(100, s.Players[1].Score);
-            Assert.Equal(0, s.Fishs.Count);
+            Assert.False(f.IsActive);
             Assert.Equal(100 - 10 - 5, s.Players[1].NowItemHP);
         }
 

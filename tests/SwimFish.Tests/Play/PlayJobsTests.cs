@@ -44,6 +44,15 @@ public class PlayJobsTests
         return Regex.Match(game.Screen(), "Player" + player + " texture=(\\S+) pos=(\\S+)").Value;
     }
 
+    const string CaughtFish = "Fish texture=Photos/Fish/(\\w+/Struggle|Effect/sparkle)";
+
+    // the players' scores once the game is over, when every caught fish has scored
+    static int[] FinalScores(GameRun game, int players)
+    {
+        for (int i = 0; i < 50 && Regex.IsMatch(game.Screen(), CaughtFish); i++) System.Threading.Thread.Sleep(100);
+        return Enumerable.Range(1, players).Select(p => Number(game, "player" + p + "/score_0")).ToArray();
+    }
+
     // catches with every player until each has scored; tells whether a caught fish was seen struggling or flying
     static bool CatchUntilScored(GameRun game, int players)
     {
@@ -53,7 +62,7 @@ public class PlayJobsTests
             {
                 game.Cmd(i % 4 == 3 ? "Move:" + (i % 8 - 4) * 5 + ":" + (i % 3 - 1) * 10 : "Catch", p);
                 if (Net(game, p).Contains("Net04")) game.Cmd("ItemRight", p);
-                seen |= Regex.IsMatch(game.Screen(), "Fish texture=Photos/Fish/(\\w+/Struggle|Effect/sparkle)");
+                seen |= Regex.IsMatch(game.Screen(), CaughtFish);
             }
         System.Threading.Thread.Sleep(2500);
         return seen;
@@ -72,21 +81,22 @@ public class PlayJobsTests
             Assert.NotEqual(fish, string.Join(",", Regex.Matches(game.Screen(), @"Photos/Fish/\S+ pos=\S+").Select(m => m.Value)));
 
             Assert.True(CatchUntilScored(game, 1));
-            int score = Number(game, "player1/score_0");
-            Assert.True(score > 0, game.Log());
+            Assert.True(Number(game, "player1/score_0") > 0, game.Log());
             Assert.Contains("FIFO>1,Vibration", game.Log());
             Assert.True(Number(game, "time_00") < time);
             game.Cmd("ItemRight");
             game.WaitScreen("Player1 texture=Photos/Item/Item02/Net");
 
             game.WaitScreen("warining_GameOverTimeout", 100);
+            int score = FinalScores(game, 1)[0];
             game.Cmd("Enter");
             game.WaitScreen("UI_Result/button/replay");
             Assert.Equal(score, Number(game, "single_score/number"));
             Assert.Equal(499950 + score, Number(game, "total_score/number"));
             UserData user = server.Storage.Users[7001];
             Assert.Equal(new[] { 499950 + score, 1 }, new[] { user.Score, user.Level });
-            Assert.InRange(user.GetItem(1).HP1, 1, 99);
+            // net 1 went back with its HP; a full one only when a fresh net was taken after the first broke
+            Assert.True(user.GetItem(1).HP1 >= 1 && (user.GetItem(1).HP1 < 100 || user.GetItem(1).Count < 8), user.GetStructData());
             for (int l = 0; l <= 5; l++) Assert.Equal(l == 1 ? 1 : 0, Number(game, "ranking/level" + l + "/number"));
 
             game.Cmd("Enter");
@@ -109,15 +119,15 @@ public class PlayJobsTests
             Assert.NotEqual(net2, Net(game, 2));
 
             CatchUntilScored(game, 2);
-            int score1 = Number(game, "player1/score_0"), score2 = Number(game, "player2/score_0");
-            Assert.True(score1 > 0 && score2 > 0, game.Log());
+            Assert.True(Number(game, "player1/score_0") > 0 && Number(game, "player2/score_0") > 0, game.Log());
             game.Cmd("Back", 2);
             game.Cmd("Enter");
             game.WaitScreen("warining_GameOverUserBreak");
+            int[] scores = FinalScores(game, 2);
             game.Cmd("Enter");
             game.WaitScreen("UI_Result/button/replay");
-            Assert.Equal(score1 + score2, Number(game, "single_score/number"));
-            Assert.Equal(499950 + score1 + score2, server.Storage.Users[7002].Score);
+            Assert.Equal(scores[0] + scores[1], Number(game, "single_score/number"));
+            Assert.Equal(499950 + scores[0] + scores[1], server.Storage.Users[7002].Score);
         });
     }
 

@@ -80,30 +80,28 @@ public class FishDataSet
 		return f;
 	}
 	
+	// 只標記為不活動, 留在原位直到 Check 整理
 	public void RemoveFish (FishData f)
 	{
-		for (int i = 0; i < Count; i++) {
-			if (Fishs [i] != f)
-				continue;
-			f.IsActive = false;
-			Count--;
-			Array.Copy (Fishs, i + 1, Fishs, i, Count - i);
-			Fishs [Count] = null;
-			return;
-		}
+		f.IsActive = false;
 	}
 	
-	// 移除路徑已結束的魚, 傳回它們的 ID (以 ',' 分隔)
+	// 移除已被移除及路徑已結束的魚, 傳回路徑已結束的魚的 ID (以 ',' 分隔)
 	public string Check (int time)
 	{
 		ArrayList ids = new ArrayList ();
-		for (int i = Count - 1; i >= 0; i--) {
+		int n = 0;
+		for (int i = 0; i < Count; i++) {
 			FishData f = Fishs [i];
-			if (time > f.Path.EndTime) {
+			if (f.IsActive && time > f.Path.EndTime) {
 				ids.Add (f.ID);
-				RemoveFish (f);
+				f.IsActive = false;
 			}
+			if (f.IsActive)
+				Fishs [n++] = f;
 		}
+		Array.Clear (Fishs, n, Count - n);
+		Count = n;
 		return string.Join (",", (string[])ids.ToArray (typeof(string)));
 	}
 	
