@@ -255,12 +255,12 @@ namespace UnityEngine
                 if (b != null) Call(b, "OnApplicationQuit");
         }
 
-        // what a person would see: the shown prefab copies (panels) and their blank marks, textured objects, text meshes, this frame's GUI, the sounds playing
+        // what a person would see: the resolution, the shown prefab copies (panels) and their blank marks, textured objects, text meshes, this frame's GUI, the sounds playing
         public static string ScreenText()
         {
             StringBuilder sb = new StringBuilder();
             List<AudioSource> sounds = new List<AudioSource>();
-            sb.Append("frame " + frameCount + "\n");
+            sb.Append("frame " + frameCount + " screen=" + Screen.width + "x" + Screen.height + "\n");
             foreach (GameObject o in Objects.ToArray())
                 if (o.transform.parent == null) Draw(o, o.name, sb, sounds);
             foreach (string item in guiItems)

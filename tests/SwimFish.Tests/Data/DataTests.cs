@@ -37,6 +37,17 @@ namespace SwimFish.Tests.Data
             Assert.Equal(40, user.GetItem(1).HP1);
             Assert.Equal(ItemDataSet.GetItem(1).MaxHP, user.GetItem(1).MaxHP);
 
+            // a player with no nets writes six fields
+            var player = new PlayerData();
+            player.SetData(new PlayerData { ID = 2, Score = 70 }.GetStructData());
+            Assert.Equal(new[] { 2, 70, 0 }, new[] { player.ID, player.Score, player.Items.Length });
+
+            // a backup follows a changed net list
+            user.Backup();
+            user.Items = new[] { user.Items[0], user.Items[1] };
+            user.Backup();
+            Assert.Equal(new[] { 2, 2 }, new[] { user.BackupUser.Items.Length, user.OldUser.Items.Length });
+
             FishData f = s.Fishs.CreateFish(3, 500);
             var back = new FishData(f.GetStructData());
             Assert.Equal(f.ID, back.ID);
@@ -180,8 +191,18 @@ namespace SwimFish.Tests.Data
             Assert.DoesNotContain("CatchFish", output);
             Assert.Contains("UpdateFish=" + f.GetStructData(), output);
             Assert.Equal(2000, f.Path.GetNowPostion(3300).x);
+            Assert.Equal(new[] { 3300, 3300 }, new[] { f.Path.TotalTime, f.Path.EndTime });
             Assert.Same(f, s.Fishs.Fishs[0]);
             Assert.Equal(100 - 10 - 5, s.Players[1].NowItemHP);
+        }
+
+        [Fact]
+        public void NetCommandsForAnEmptyOrUnknownPlayerAreLeftAndTheBatchGoesOn()
+        {
+            var sent = new List<string>();
+            var s = NewServer(sent);
+            foreach (string cmd in new[] { "UseItem", "ChangeNextItem", "ChangePreviousItem" })
+                Assert.Contains("SetUser=", Run(s, sent, cmd + "=0,1,1000,1000\t" + cmd + "=0,3,1000,1000\tGetUserData"));
         }
     }
 }

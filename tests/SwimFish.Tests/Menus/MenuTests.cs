@@ -103,12 +103,39 @@ public class MenuTests
                 game.WaitScreen("music_Menu volume=0.50");
                 game.Cmd("Back");
                 game.WaitScreen("music_Menu volume=0.30");
+
+                // the resolution is tried at once and put back on cancel
+                game.Cmd("Enter");
+                game.Cmd("Down");
+                game.Cmd("Down");
+                game.Cmd("Left");
+                game.Cmd("Left");
+                game.WaitScreen("screen=800x480");
+                game.Cmd("Back");
+                game.WaitScreen("screen=1280x720");
             });
         }
         finally
         {
             File.Delete(prefs);
         }
+    }
+
+    [Fact]
+    public void ASoundListPlaysEachNameInTurnTheFirstAtTheGivenVolume()
+    {
+        if (!UnityEngine.GameObject.Find("GlobalSetting")) new UnityEngine.GameObject("GlobalSetting");
+        new UnityEngine.GameObject("Sound").AddComponent<SoundProcess>();
+
+        SoundProcess.SoundPlay(SoundType.Sound2, "voc_a,voc_b,voc_c", 0.5f);
+        Assert.Contains("[sound] Audio/voc_a volume=" + (SoundProcess.SoundLevel * 0.5f).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), UnityEngine.Host.ScreenText());
+        System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!UnityEngine.Host.ScreenText().Contains("[sound] Audio/voc_c") && clock.Elapsed.TotalSeconds < 5)
+        {
+            UnityEngine.Host.Frame();
+            System.Threading.Thread.Sleep(20);
+        }
+        Assert.Contains("[sound] Audio/voc_c", UnityEngine.Host.ScreenText());
     }
 
     [Fact]

@@ -30,7 +30,7 @@ public class PlayRuleTests
     }
 
     [Fact]
-    public void GameEndAddsTheScoreRefreshesLevelAndRankingAndLogsTheGame()
+    public void GameEndAddsTheScoreRefreshesLevelAndRankingAndLogsAPlayedGameOnce()
     {
         GameStorage storage = new GameStorage();
         storage.Users[42] = new UserData("42,499950,0,0,0,Nemo,2,1|1|9|0|0,2|2|9|0|0");
@@ -41,7 +41,8 @@ public class PlayRuleTests
         List<string> sent = new List<string>();
         s.OnExportCommand = c => sent.AddRange(c.Split('\t'));
         int[] logged = null;
-        s.OnAddGameLog = u => { logged = new[] { u.Log.Score, u.Log.GameMode, u.Log.GameOverType, u.Log.ItemCounts[1] }; return true; };
+        int games = 0;
+        s.OnAddGameLog = u => { games++; logged = new[] { u.Log.Score, u.Log.GameMode, u.Log.GameOverType, u.Log.ItemCounts[1] }; return true; };
         s.AddUser(1, 42);
         s.ParseCommand("GameMode=1\tReady=1");
         s.Update();
@@ -59,5 +60,19 @@ public class PlayRuleTests
         Assert.Contains("LevelCountList=0;1;0;0;0;0", sent);
         Assert.Contains(sent, c => c.StartsWith("RankingList=") && c.Contains(",42,Nemo,500050"));
         Assert.Equal(new[] { 100, 1, (int)GameOverType.Break, 1 }, logged);
+
+        // a Break after the end, and the server's stop, end nothing more
+        s.ParseCommand("GameStep=" + (int)GameStep.Break);
+        s.Update();
+        s.Stop();
+        Assert.Equal(new[] { 500050, 1 }, new[] { storage.Users[42].Score, games });
+
+        // a server stopped before any game logs none
+        ServerGameProcess idle = new ServerGameProcess();
+        storage.SetHooks(idle);
+        idle.OnAddGameLog = u => { games++; return true; };
+        idle.AddUser(1, 42);
+        idle.Stop();
+        Assert.Equal(1, games);
     }
 }

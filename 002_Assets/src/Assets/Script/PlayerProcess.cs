@@ -323,7 +323,7 @@ public class PlayerProcess : MonoBehaviour
             EffectObject.renderer.material.mainTexture = Pics[i];
             yield return new WaitForSeconds(0.5f);
         }
-        EffectObject.SetActive(false);
+        Destroy(EffectObject);
     }
 
     #endregion

@@ -6,7 +6,7 @@ public class LoadingProcess : MonoBehaviour
     public static void Init()
     {
         GameObject obj = GameObject.Find("LoadingProcess");
-        if (!obj)
+        if (!obj && !Me)
         {
             obj = (GameObject)GameObject.Instantiate(Resources.Load("PrefabUI/LoadingProcess"));
             obj.name = "LoadingProcess";

@@ -5,7 +5,7 @@ public class LogoProcess : MonoBehaviour
     public static void Init()
     {
         GameObject obj = GameObject.Find("LogoProcess");
-        if (!obj)
+        if (!obj && !Me)
         {
             obj = (GameObject)GameObject.Instantiate(Resources.Load("PrefabUI/LogoProcess"));
             obj.name = "LogoProcess";

@@ -347,7 +347,7 @@ public class UIProcess : MonoBehaviour
 
     public IEnumerator WaitStartGame(float t)
     {
-        yield return 0;
+        yield return new WaitForSeconds(t);
 
         GameProcess.Show();
         LoadingProcess.Hide();

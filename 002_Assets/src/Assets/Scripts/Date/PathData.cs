@@ -152,6 +152,7 @@ public class PathData
 		int TotalBefore = 0;
 		int TotalAfter = 0;
 		int Arrow = 0;
+		int NewTotal = 0;
 		
 		for (int i = 1; i < PathPoints.Length; i++) {
 			TotalAfter = this.PathPoints [i].MoveTime;
@@ -166,9 +167,10 @@ public class PathData
 			}
 			
 			TotalBefore += TotalAfter;
+			NewTotal += this.PathPoints [i].MoveTime;
 		}
 		
-		this.TotalTime = TotalBefore;
+		this.TotalTime = NewTotal;
 		this.StartTime += Arrow;
 		this.EndTime = this.StartTime + this.TotalTime;
 	}

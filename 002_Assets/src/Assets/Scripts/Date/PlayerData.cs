@@ -77,7 +77,8 @@ public class PlayerData
 		
 		int Count = 0;
 		at++;
-		int.TryParse (arr [at], out Count);
+		if (arr.Length > at)
+			int.TryParse (arr [at], out Count);
 		if (Count > arr.Length - at - 1)
 			Count = arr.Length - at - 1;
 		if (Count < 0)

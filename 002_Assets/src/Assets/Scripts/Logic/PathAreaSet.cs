@@ -504,7 +504,7 @@ public class PathAreaSet
         for (int i = 0; i < lines.Length; i++)
         {
             String s = lines[i].Trim();
-            if (s == "//") continue;
+            if (s.StartsWith("//")) continue;
             String[] values = s.Split('\t');
             if (values.Length > 7)
             {

@@ -45,10 +45,10 @@ public class FishProcess : MonoBehaviour
 
         BaseScale = Vector3.one * Fish.Size * 0.05f;
         transform.position = GetNowPostion(SystemTime);
-        CurrentPosition = transform.position;
+        CurrentPosition = Vector3.zero;
         transform.localScale = BaseScale;
 
-        Vector3 Direction = GetNowPostion(SystemTime + 100) - CurrentPosition;
+        Vector3 Direction = GetNowPostion(SystemTime + 100) - transform.position;
         Vector3 NewScale = transform.localScale;
         NewScale.x = Mathf.Abs(NewScale.x);
         if (Direction.x < 0)
@@ -308,7 +308,7 @@ public class FishProcess : MonoBehaviour
         if (Vector3.Distance(transform.position, NowPosition) > 1)
         {
             transform.position = NowPosition;
-            CurrentPosition = NowPosition;
+            CurrentPosition = Vector3.zero;
         }
         // 运行动作，鱼朝着目标移动，角度也逐渐变化对准目标
         transform.position = Vector3.SmoothDamp(transform.position, NowPosition, ref CurrentPosition, 0.2f);

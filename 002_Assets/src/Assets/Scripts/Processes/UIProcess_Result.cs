@@ -86,7 +86,10 @@ public class UIProcess_Result : UIProcess_Base
 
     public void ShowRank()
     {
-        FocusRankingLevel = base.transform.Find("ranking/level" + GameProcess.User.Level + "/focus").gameObject;
+        if (GameProcess.User != null)
+        {
+            FocusRankingLevel = base.transform.Find("ranking/level" + GameProcess.User.Level + "/focus").gameObject;
+        }
         for (int i = 0; i <= 5; i++)
         {
             SetNumber("ranking/level" + i + "/number", GameProcess.LevelCounts[i], true, false);

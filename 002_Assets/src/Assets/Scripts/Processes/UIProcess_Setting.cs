@@ -66,6 +66,8 @@ public class UIProcess_Setting : UIProcess_Base
         this.ShowSoundLevel(SoundProcess.SoundLevel);
         this.ShowQualityLevel((float)GlobalSetting.QualityLevel);
         this.ShowResolutionLevel((float)GlobalSetting.ResolutionLevel);
+        GlobalSetting.SetQualitySetting();
+        GlobalSetting.SetResolutionLevel();
     }
 
     public void DoDefault()

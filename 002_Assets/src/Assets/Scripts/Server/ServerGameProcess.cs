@@ -89,7 +89,7 @@ public class ServerGameProcess
 
     public RANDOM RND = new RANDOM();
     public GameStep NowGameStep = GameStep.None;
-    private bool IsGaming = true;
+    private bool IsGaming = false;
     private bool IsSaveData = true;
 
     public string LoginUserID = string.Empty;
@@ -233,6 +233,7 @@ public class ServerGameProcess
 
         IsGaming = false;
         IsGameEnd = false;
+        IsSaveData = true;
     }
 
     private void GetRanking()
@@ -754,7 +755,7 @@ public class ServerGameProcess
         int.TryParse(datas[2], out x);
         int.TryParse(datas[3], out y);
 
-        if (PID <= 0 || PID > Players.Length) return;
+        if (PID <= 0 || PID >= Players.Length || Players[PID] == null) return;
 
         PlayerData p = Players[PID];
         p.NowPostion.x = x;
@@ -875,7 +876,7 @@ public class ServerGameProcess
         int.TryParse(datas[2], out x);
         int.TryParse(datas[3], out y);
 
-        if (PID <= 0 || PID > Players.Length) return;
+        if (PID <= 0 || PID >= Players.Length || Players[PID] == null) return;
 
         PlayerData p = Players[PID];
         p.NowPostion.x = x;
@@ -909,7 +910,7 @@ public class ServerGameProcess
         int.TryParse(datas[2], out x);
         int.TryParse(datas[3], out y);
 
-        if (PID <= 0 || PID > Players.Length) return;
+        if (PID <= 0 || PID >= Players.Length || Players[PID] == null) return;
 
         PlayerData p = Players[PID];
         p.NowPostion.x = x;
@@ -1013,7 +1014,7 @@ public class ServerGameProcess
             }
             else if (Name=="GetUserData")
             {
-                if (Users[1] == null) return;
+                if (Users[1] == null) continue;
                 StructList.Add("SetUser" + Token2 + Users[1].GetStructData());
             }
             else if (Name == "BuyItem")

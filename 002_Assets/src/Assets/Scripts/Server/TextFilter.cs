@@ -46,7 +46,7 @@ public class TextFilter
     {
         Text = Text.Trim();
 
-        string Chars = "!@#$%^&*-_+=<>?,./\\|`~";
+        string Chars = "!@#$%^&*-_+=<>?,;./\\|`~";
 
         char[] ch = Text.ToCharArray(); 
         int Count = 0;
@@ -84,7 +84,7 @@ public class TextFilter
 
         System.Collections.ArrayList list = new System.Collections.ArrayList();
         
-        XmlTextReader reader = new XmlTextReader(filename);
+        using XmlTextReader reader = new XmlTextReader(filename);
         reader.XmlResolver = null;
         while (reader.Read())
         {

@@ -51,7 +51,7 @@ public class UserData
         Level = Data.Level;
         Name = Data.Name;
         if (Data.Items == null) return;
-        if (Items == null)
+        if (Items == null || Items.Length != Data.Items.Length)
         {
             Items = new ItemData[Data.Items.Length];
         }

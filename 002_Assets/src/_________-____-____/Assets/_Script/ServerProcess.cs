@@ -310,7 +310,7 @@ public class ServerProcess : MonoBehaviour
         {
             ServerError = ServerErrorCode.ServerDisconnect;
         }
-        if (IsBreakThread == true)
+        else if (IsBreakThread == true)
         {
             ServerError = ServerErrorCode.ServerBusy;
         }

@@ -67,7 +67,7 @@ public class SoundProcess : MonoBehaviour
         string Name = (string)SoundNameQueue[0];
         SoundIDQueue.RemoveAt(0);
         SoundNameQueue.RemoveAt(0);
-        SoundPlay((SoundType)ID, Name);
+        SoundPlayNow((SoundType)ID, Name);
     }
 
     //--- 播放背景音樂 ---
@@ -166,8 +166,8 @@ public class SoundProcess : MonoBehaviour
     //--- 播放音效 ---
     public static void SoundPlay(SoundType SType, string SoundName, float Vol)
     {
-        SetSoundVolume(SType, Vol);
         SoundPlay(SType, SoundName);
+        SetSoundVolume(SType, Vol);
     }
 
     public static void SetSoundVolume(SoundType SType, float fVol)

@@ -274,7 +274,7 @@ public class UIProcess_Shop : UIProcess_Base
                 }
                 else
                 {
-                    if (row > 0) MenuRow = 0;
+                    if (row > 0) MenuRow = 1;
                     else
                     {
                         if (row < 0) MenuRow = MaxRow;
