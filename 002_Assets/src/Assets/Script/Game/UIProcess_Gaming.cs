@@ -74,9 +74,9 @@ public class UIProcess_Gaming : UIProcess_Base {
     public override void SetTime(int t) {
         if (UIProcess.MenuType != MenuType) return;
         if (t < 0) t = 0;
-        int TimeS = t / 60;
-        int TimeM = t - TimeS * 60;
-        string TimeString = TimeS.ToString("00") + TimeM.ToString("00");
+        int TimeM = t / 60;
+        int TimeS = t - TimeM * 60;
+        string TimeString = TimeM.ToString("00") + TimeS.ToString("00");
         if (OldTime == TimeString) return;
         if (t <= 5) SoundProcess.SoundPlay(SoundType.TimeSound, "voc_second");
         //*************************************************
@@ -117,14 +117,14 @@ public class UIProcess_Gaming : UIProcess_Base {
         }
         for (int i = 1; i < ui.ItemObjects.Length; i++) {
             PlayerItem pitem = player.GetItem(i);
-            PlayerItemUI psue = ui.ItemObjects[i];
+            PlayerItemUI itemUI = ui.ItemObjects[i];
             if (pitem == null) {
-                if (psue.ItemObject.activeSelf) {
-                    UITool.SetObjectActive(psue.ItemObject, false);
+                if (itemUI.ItemObject.activeSelf) {
+                    UITool.SetObjectActive(itemUI.ItemObject, false);
                 }
             } else {
-                if (!psue.ItemObject.activeSelf) {
-                    UITool.SetObjectActive(psue.ItemObject, true);
+                if (!itemUI.ItemObject.activeSelf) {
+                    UITool.SetObjectActive(itemUI.ItemObject, true);
                 }
                 string sCount = pitem.Count.ToString();
                 if (sCount.Length == 1) {
@@ -132,15 +132,15 @@ public class UIProcess_Gaming : UIProcess_Base {
                 } else if (sCount.Length > 2) {
                     sCount = "99";
                 }
-                for (int j = 0; j < psue.CountObjects.Length; j++) {
-                    string str = psue.OldCount.Substring(j, 1);
+                for (int j = 0; j < itemUI.CountObjects.Length; j++) {
+                    string str = itemUI.OldCount.Substring(j, 1);
                     string s = sCount.Substring(j, 1);
-                    bool flag = (s != "x");
-                    if (psue.CountObjects[j].activeSelf != flag) {
-                        psue.CountObjects[j].SetActive(flag);
+                    bool isShown = (s != "x");
+                    if (itemUI.CountObjects[j].activeSelf != isShown) {
+                        itemUI.CountObjects[j].SetActive(isShown);
                     }
                     if (str != s) {
-                        SetNumberTexture(psue.CountObjects[j], "score_", s);                        
+                        SetNumberTexture(itemUI.CountObjects[j], "score_", s);                        
                     }
                 }
             }

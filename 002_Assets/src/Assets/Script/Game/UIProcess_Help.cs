@@ -72,12 +72,12 @@ public class UIProcess_Help : UIProcess_Base {
     }
     public void SetMenuIndex(int Index) {
         MenuIndex = Index;
-        bool flag = (MenuIndex == 1);
-        if (Menu1.activeSelf != flag) {
-            UITool.SetObjectActive(Menu1, flag);            
+        bool isMenu1 = (MenuIndex == 1);
+        if (Menu1.activeSelf != isMenu1) {
+            UITool.SetObjectActive(Menu1, isMenu1);            
         }
-        if (Menu2.activeSelf == flag) {
-            UITool.SetObjectActive(Menu2, !flag);            
+        if (Menu2.activeSelf == isMenu1) {
+            UITool.SetObjectActive(Menu2, !isMenu1);            
         }
     }
 }

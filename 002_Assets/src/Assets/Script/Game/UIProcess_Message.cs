@@ -34,17 +34,17 @@ public class UIProcess_Message : UIProcess_Base {
         if (parent != null) {
             parent.SetSubMenu(Me);            
         }
-        bool flag = true;
+        bool IsOne = true;
         if (MsgType == UIMessageType.ExitGame) {
-            flag = false;
+            IsOne = false;
         } else if (MsgType == UIMessageType.ExitGameToRecharge) {
-            flag = false;
+            IsOne = false;
         } else if (MsgType == UIMessageType.UserBreak) {
-            flag = false;
+            IsOne = false;
         } else if (MsgType == UIMessageType.NoItem) {
-            flag = false;            
+            IsOne = false;            
         } 
-        Me.DoShow(MsgType, flag, string.Empty);
+        Me.DoShow(MsgType, IsOne, string.Empty);
     }
     public static void Message(string sMsg, UIProcess_Base parent) {
         if (parent != null) {

@@ -363,8 +363,8 @@ public class PathAreaEditor : MonoBehaviour
     {
         Vector3 worldPosition = GetWorldPostion(new Vector2(pos.x, pos.y));
         worldPosition = cam.WorldToScreenPoint(worldPosition);
-        Rect joystickRect = new Rect(worldPosition.x - offset.x, Screen.height - worldPosition.y - offset.y, 60, 20);
-        GUI.Box(joystickRect, string.Empty + (int)pos.x + "," + (int)pos.y);
+        Rect labelRect = new Rect(worldPosition.x - offset.x, Screen.height - worldPosition.y - offset.y, 60, 20);
+        GUI.Box(labelRect, string.Empty + (int)pos.x + "," + (int)pos.y);
     }
     public Rect GetScreenRect(Rect area)
     {

@@ -151,7 +151,7 @@ public class PathData
 		
 		int TotalBefore = 0;
 		int TotalAfter = 0;
-		int Arrow = 0;
+		int StartShift = 0;
 		int NewTotal = 0;
 		
 		for (int i = 1; i < PathPoints.Length; i++) {
@@ -160,7 +160,7 @@ public class PathData
 			if (TotalBefore + TotalAfter > t) {
 				PathPoint PP = this.PathPoints [i];
 				if (TotalBefore < t) {
-					Arrow = (int)(t - TotalBefore - (t - TotalBefore) * speed);
+					StartShift = (int)(t - TotalBefore - (t - TotalBefore) * speed);
 				}
 				PP.MoveTime = (int)(TotalAfter * speed);
 				PathPoints [i] = PP;
@@ -171,7 +171,7 @@ public class PathData
 		}
 		
 		this.TotalTime = NewTotal;
-		this.StartTime += Arrow;
+		this.StartTime += StartShift;
 		this.EndTime = this.StartTime + this.TotalTime;
 	}
 

@@ -346,9 +346,9 @@ public class FishProcess : MonoBehaviour
             return null;
         }
         vAnims = new Texture2D[AnimList.Count];
-        for (int pficnt = 0; pficnt < AnimList.Count; pficnt++)
+        for (int i = 0; i < AnimList.Count; i++)
         {
-            vAnims[pficnt] = (Texture2D)AnimList[pficnt];
+            vAnims[i] = (Texture2D)AnimList[i];
         }
         FishAnims[Key] = vAnims;
         return vAnims;

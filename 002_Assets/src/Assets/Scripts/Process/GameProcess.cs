@@ -140,26 +140,26 @@ public class GameProcess : MonoBehaviour
         }
         if (GameMode >= 1)
         {
-            string StatusList = GameFifo.Devices[1].FifoMessage;
-            if (StatusList == "Back" || StatusList == "Menu")
+            string Cmd = GameFifo.Devices[1].FifoMessage;
+            if (Cmd == "Back" || Cmd == "Menu")
             {
                 UIProcess_Gaming.Conform(UIMessageType.UserBreak);
             }
             if (Players[1] != null)
             {
-                Players[1].Run(StatusList);
+                Players[1].Run(Cmd);
             }
         }
         if (GameMode == 2)
         {
-            string StatusList = GameFifo.Devices[2].FifoMessage;
-            if (StatusList == "Back" || StatusList == "Menu")
+            string Cmd = GameFifo.Devices[2].FifoMessage;
+            if (Cmd == "Back" || Cmd == "Menu")
             {
                 UIProcess_Gaming.Conform(UIMessageType.UserBreak);
             }
             if (Players[2] != null)
             {
-                Players[2].Run(StatusList);
+                Players[2].Run(Cmd);
             }
         }
         CheckNoItem();

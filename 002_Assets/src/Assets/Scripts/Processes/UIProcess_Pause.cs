@@ -37,8 +37,8 @@ public class UIProcess_Pause : UIProcess_Base
     public override void Show()
     {
         base.Show();
-        AnimationState item = base.animation[base.animation.clip.name];
-        item.speed = 1000f;
+        AnimationState animationState = base.animation[base.animation.clip.name];
+        animationState.speed = 1000f;
         Time.timeScale = 1E-3f;
         base.animation.Play();
     }

@@ -26,8 +26,8 @@ public class UIProcess_Ranking : UIProcess_Base
 
         if (this.FocusTop10 != null)
         {
-            int num = (int)((Time.realtimeSinceStartup - this.MoveTime) * 20f % 10f);
-            this.FocusTop10.SetActive(num < 5);
+            int blink = (int)((Time.realtimeSinceStartup - this.MoveTime) * 20f % 10f);
+            this.FocusTop10.SetActive(blink < 5);
         }
         if (sCmd == "Enter" || sCmd == "Back" || sCmd == "Menu")
         {

@@ -28,8 +28,8 @@ public class UIProcess_Result : UIProcess_Base
         }
         if (this.FocusRankingLevel != null)
         {
-            int num = (int)((Time.realtimeSinceStartup - this.MoveTime) * 20f % 10f);
-            this.FocusRankingLevel.SetActive(num < 5);
+            int blink = (int)((Time.realtimeSinceStartup - this.MoveTime) * 20f % 10f);
+            this.FocusRankingLevel.SetActive(blink < 5);
         }
         return base.OnUpdate(sCmd);
     }
@@ -73,13 +73,13 @@ public class UIProcess_Result : UIProcess_Base
         {
             score += GameProcess.PlayerDatas[2].Score;
         }
-        int num = 0;
+        int totalScore = 0;
         if (GameProcess.User != null)
         {
-            num = GameProcess.User.Score;
+            totalScore = GameProcess.User.Score;
         }
         SetNumber("single_score/number", score, true, true);
-        SetNumber("total_score/number", num, true, true);
+        SetNumber("total_score/number", totalScore, true, true);
         ShowRank();
         ServerProcess.GetRanking();
     }
@@ -99,17 +99,17 @@ public class UIProcess_Result : UIProcess_Base
 
     private void SetNumber(string key, int score, bool isPadLeft, bool isScore)
     {
-        int num = 7;
+        int digitCount = 7;
         string str = score.ToString();
         if (isPadLeft)
         {
-            str = str.PadLeft(num, 'x');
+            str = str.PadLeft(digitCount, 'x');
         }
         else
         {
-            str = str.PadRight(num, 'x');
+            str = str.PadRight(digitCount, 'x');
         }
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < digitCount; i++)
         {
             GameObject gameObject = base.transform.Find(key + i.ToString()).gameObject;
             string textureName = str.Substring(i, 1);

@@ -172,8 +172,8 @@ public class UIProcess_Setting : UIProcess_Base
         {
             this.MenuColumn = this.MenuColumn + column;
         }
-        int num = this.GetButtonIndex(this.MenuRow, this.MenuColumn);
-        if (num < 0)
+        int index = this.GetButtonIndex(this.MenuRow, this.MenuColumn);
+        if (index < 0)
         {
             if (column > 0)
             {
@@ -199,13 +199,13 @@ public class UIProcess_Setting : UIProcess_Base
                 }
             }
         }
-        num = this.GetButtonIndex(this.MenuRow, this.MenuColumn);
-        if (num < 0)
+        index = this.GetButtonIndex(this.MenuRow, this.MenuColumn);
+        if (index < 0)
         {
             return;
         }
         this.OldButtonIndex = this.ButtonIndex;
-        this.ButtonIndex = num;
+        this.ButtonIndex = index;
         if (this.OldButtonIndex == this.ButtonIndex)
         {
             this.OldButtonIndex = -1;
@@ -218,8 +218,8 @@ public class UIProcess_Setting : UIProcess_Base
         {
             this.Menus[this.OldButtonIndex].SetSelected(false);
         }
-        int num = (int)((Time.realtimeSinceStartup - this.MoveTime) * 20f % 10f);
-        this.Menus[this.ButtonIndex].SetSelected(num > 5);
+        int blink = (int)((Time.realtimeSinceStartup - this.MoveTime) * 20f % 10f);
+        this.Menus[this.ButtonIndex].SetSelected(blink > 5);
         if (sCmd == "Enter" || sCmd == "Enter")
         {
             this.ButtonClick(1);
@@ -259,10 +259,10 @@ public class UIProcess_Setting : UIProcess_Base
     {
         this.MusicBar = base.transform.Find("music_pointer");
         this.SoundBar = base.transform.Find("sound_pointer");
-        float x = base.transform.Find("music_pointer").position.x;
-        float x1 = base.transform.Find("sound_pointer").position.x;
-        this.Menus[0] = new UIProcess_Setting.SettingButton(0, 0, base.transform.Find("music_pointer").gameObject, x, x1);
-        this.Menus[1] = new UIProcess_Setting.SettingButton(1, 0, base.transform.Find("sound_pointer").gameObject, x, x1);
+        float minX = base.transform.Find("music_pointer").position.x;
+        float maxX = base.transform.Find("sound_pointer").position.x;
+        this.Menus[0] = new UIProcess_Setting.SettingButton(0, 0, base.transform.Find("music_pointer").gameObject, minX, maxX);
+        this.Menus[1] = new UIProcess_Setting.SettingButton(1, 0, base.transform.Find("sound_pointer").gameObject, minX, maxX);
         this.Menus[2] = new UIProcess_Setting.SettingButton(2, 0, base.transform.Find("clarity_low").gameObject, base.transform.Find("clarity_low").position.x, base.transform.Find("clarity_mid").position.x, base.transform.Find("clarity_high").position.x);
         this.Menus[3] = new UIProcess_Setting.SettingButton(3, 0, base.transform.Find("quality_low").gameObject, base.transform.Find("quality_low").position.x, base.transform.Find("quality_mid").position.x, base.transform.Find("quality_high").position.x);
         base.transform.Find("clarity_mid").gameObject.SetActive(false);
