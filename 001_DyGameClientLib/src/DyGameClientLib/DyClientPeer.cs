@@ -233,7 +233,7 @@ namespace DyGameClientLib
         private void NextConnectionState()
         {
             connectionState = (ConnectionState)((byte)connectionState + 1);
-            if ((int)connectionState >= ((int)ConnectionState.MaxValue))
+            if (connectionState >= ConnectionState.MaxValue)
             {
                 connectionState = ConnectionState.Disconnect;
             }
@@ -284,9 +284,9 @@ namespace DyGameClientLib
         private void HandleEnterGameServerEvent(EventData eventData)
         {
             this.connectionState = ConnectionState.Loading;
-            serverName=(string)((Dictionary<byte,object>)eventData.Parameters)[(byte)L2CParameterCode.ServerName];
-            serverIP = (string)((Dictionary<byte, object>)eventData.Parameters)[(byte)L2CParameterCode.ServerIP];
-            serverPort = (string)((Dictionary<byte, object>)eventData.Parameters)[(byte)L2CParameterCode.ServerPort];
+            serverName=(string)eventData.Parameters[(byte)L2CParameterCode.ServerName];
+            serverIP = (string)eventData.Parameters[(byte)L2CParameterCode.ServerIP];
+            serverPort = (string)eventData.Parameters[(byte)L2CParameterCode.ServerPort];
             clientPeer.Disconnect();
         }
         private void EnterGameServer()

@@ -82,7 +82,7 @@ public class PlayerProcess : MonoBehaviour
         NowItemSize = 0;
         PlayerItem playItem = Player.GetItem(Player.NowItemID);
         if (playItem == null) return;
-        NowItemSize = (int)(((float)playItem.Size) * PathData.ItemSizeRate);
+        NowItemSize = (int)(playItem.Size * PathData.ItemSizeRate);
         // 依道具大小套用
         this.transform.localScale = Vector3.one * playItem.Size * 2f;
 

@@ -33,7 +33,7 @@ public class UIProcess_Help : UIProcess_Base {
                 Anims[1].ChageNext();
             }
         }
-        if (sCmd == "Enter" || sCmd == "Enter") {
+        if (sCmd == "Enter") {
             if (Time.realtimeSinceStartup < (MenuClickTime + 0.3f)) return -1;
             MenuClickTime = Time.realtimeSinceStartup;
             if (MenuIndex == 1) {

@@ -33,7 +33,7 @@ public class GlobalSetting : MonoBehaviour
         }
         obj = new GameObject();
         obj.name = "GlobalSetting";
-        GlobalSetting process = obj.AddComponent<GlobalSetting>();
+        obj.AddComponent<GlobalSetting>();
     }
     void Start()
     {

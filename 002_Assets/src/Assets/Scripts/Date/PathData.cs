@@ -140,8 +140,7 @@ public class PathData
 		if (after2 >= PathPoints.Length)
 			after2 = PathPoints.Length - 1;
 		
-		PathPostion PP = this.GetSmoothPosition (PathPoints [before2], PathPoints [Before], PathPoints [after], PathPoints [after2], Rate);
-		return PP;
+		return this.GetSmoothPosition (PathPoints [before2], PathPoints [Before], PathPoints [after], PathPoints [after2], Rate);
 		
 	}
 

@@ -438,7 +438,7 @@ public class GameProcess : MonoBehaviour
         {
             string Path = "Prefab/Fish";
             GameObject o = (GameObject)Instantiate(Resources.Load(Path));
-            Ret = (FishProcess)o.AddComponent<FishProcess>();
+            Ret = o.AddComponent<FishProcess>();
             o.transform.parent = Poll;
 
             FishCaches.Add(Ret);

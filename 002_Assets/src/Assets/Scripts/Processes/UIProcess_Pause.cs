@@ -2,10 +2,6 @@ using UnityEngine;
 
 public class UIProcess_Pause : UIProcess_Base
 {
-    public UIProcess_Pause()
-    {
-    }
-
     private void Awake()
     {
         Buttons = new UIButton[4];

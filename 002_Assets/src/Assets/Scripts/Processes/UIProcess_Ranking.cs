@@ -4,10 +4,6 @@ public class UIProcess_Ranking : UIProcess_Base
 {
     public GameObject FocusTop10;
 
-    public UIProcess_Ranking()
-    {
-    }
-
     private void Awake()
     {
         Buttons = new UIButton[0];
@@ -70,7 +66,7 @@ public class UIProcess_Ranking : UIProcess_Base
                     FocusTop10 = base.transform.Find("top10/rank" + i + "/focus").gameObject;
                 }
             }
-            base.transform.Find("top10/rank" + i + "/focus").gameObject.gameObject.SetActive(false);
+            base.transform.Find("top10/rank" + i + "/focus").gameObject.SetActive(false);
             TextMesh textMesh = base.transform.Find("top10/rank" + i + "/name").gameObject.GetComponent<TextMesh>();
             textMesh.text = name;
             SetNumber("top10/rank" + i + "/number", data, true);

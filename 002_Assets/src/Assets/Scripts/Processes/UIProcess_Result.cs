@@ -5,10 +5,6 @@ public class UIProcess_Result : UIProcess_Base
 {
     private GameObject FocusRankingLevel;
 
-    public UIProcess_Result()
-    {
-    }
-
     private void Awake()
     {
         Buttons = new UIButton[2];

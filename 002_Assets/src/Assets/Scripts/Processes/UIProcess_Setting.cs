@@ -5,7 +5,7 @@ public class UIProcess_Setting : UIProcess_Base
 {
     private int OldButtonIndex = -1;
 
-    private UIProcess_Setting.SettingButton[] Menus = new UIProcess_Setting.SettingButton[4];
+    private SettingButton[] Menus = new SettingButton[4];
 
     private int OldResolutionLevel = 1;
 
@@ -28,10 +28,6 @@ public class UIProcess_Setting : UIProcess_Base
     private bool IsNoChangeLevel;
 
     private int OldQualityLevel;
-
-    public UIProcess_Setting()
-    {
-    }
 
     private void ButtonClick(int Index)
     {
@@ -64,8 +60,8 @@ public class UIProcess_Setting : UIProcess_Base
         GlobalSetting.QualityLevel = this.OldQualityLevel;
         this.ShowMusicLevel(SoundProcess.MusicLevel);
         this.ShowSoundLevel(SoundProcess.SoundLevel);
-        this.ShowQualityLevel((float)GlobalSetting.QualityLevel);
-        this.ShowResolutionLevel((float)GlobalSetting.ResolutionLevel);
+        this.ShowQualityLevel(GlobalSetting.QualityLevel);
+        this.ShowResolutionLevel(GlobalSetting.ResolutionLevel);
         GlobalSetting.SetQualitySetting();
         GlobalSetting.SetResolutionLevel();
     }
@@ -79,8 +75,8 @@ public class UIProcess_Setting : UIProcess_Base
         GlobalSetting.HelpLevel = GlobalSetting.DefaultHelpLevel;
         this.ShowMusicLevel(SoundProcess.MusicLevel);
         this.ShowSoundLevel(SoundProcess.SoundLevel);
-        this.ShowQualityLevel((float)GlobalSetting.QualityLevel);
-        this.ShowResolutionLevel((float)GlobalSetting.ResolutionLevel);
+        this.ShowQualityLevel(GlobalSetting.QualityLevel);
+        this.ShowResolutionLevel(GlobalSetting.ResolutionLevel);
         GlobalSetting.SetQualitySetting();
         GlobalSetting.SetResolutionLevel();
     }
@@ -99,7 +95,7 @@ public class UIProcess_Setting : UIProcess_Base
 
     private int GetButtonIndex(int row, int col)
     {
-        for (int i = 0; i < (int)this.Menus.Length; i++)
+        for (int i = 0; i < this.Menus.Length; i++)
         {
             if (this.Menus[i] != null && this.Menus[i].Row == row && this.Menus[i].Column == col)
             {
@@ -109,7 +105,7 @@ public class UIProcess_Setting : UIProcess_Base
         return -1;
     }
 
-    private void MoveSettingButton(UIProcess_Setting.SettingButton btn, float val)
+    private void MoveSettingButton(SettingButton btn, float val)
     {
         Vector3 position = btn.MenuObject.transform.position;
         if (!btn.IsButton)
@@ -136,20 +132,20 @@ public class UIProcess_Setting : UIProcess_Base
             this.IsNoChangeLevel = false;
             if (this.MenuRow == 0)
             {
-                this.ShowMusicLevel((SoundProcess.MusicLevel + (float)column * 0.1f));
+                this.ShowMusicLevel((SoundProcess.MusicLevel + column * 0.1f));
             }
             else if (this.MenuRow == 1)
             {
-                this.ShowSoundLevel((SoundProcess.SoundLevel + (float)column * 0.1f));
+                this.ShowSoundLevel((SoundProcess.SoundLevel + column * 0.1f));
             }
             else if (this.MenuRow == 2)
             {
-                this.ShowResolutionLevel((float)(GlobalSetting.ResolutionLevel + column));
+                this.ShowResolutionLevel(GlobalSetting.ResolutionLevel + column);
                 GlobalSetting.SetResolutionLevel();
             }
             else if (this.MenuRow == 3)
             {
-                this.ShowQualityLevel((float)(GlobalSetting.QualityLevel + column));
+                this.ShowQualityLevel(GlobalSetting.QualityLevel + column);
                 GlobalSetting.SetQualitySetting();
             }
             row = 0;
@@ -220,7 +216,7 @@ public class UIProcess_Setting : UIProcess_Base
         }
         int blink = (int)((Time.realtimeSinceStartup - this.MoveTime) * 20f % 10f);
         this.Menus[this.ButtonIndex].SetSelected(blink > 5);
-        if (sCmd == "Enter" || sCmd == "Enter")
+        if (sCmd == "Enter")
         {
             this.ButtonClick(1);
         }
@@ -261,15 +257,15 @@ public class UIProcess_Setting : UIProcess_Base
         this.SoundBar = base.transform.Find("sound_pointer");
         float minX = base.transform.Find("music_pointer").position.x;
         float maxX = base.transform.Find("sound_pointer").position.x;
-        this.Menus[0] = new UIProcess_Setting.SettingButton(0, 0, base.transform.Find("music_pointer").gameObject, minX, maxX);
-        this.Menus[1] = new UIProcess_Setting.SettingButton(1, 0, base.transform.Find("sound_pointer").gameObject, minX, maxX);
-        this.Menus[2] = new UIProcess_Setting.SettingButton(2, 0, base.transform.Find("clarity_low").gameObject, base.transform.Find("clarity_low").position.x, base.transform.Find("clarity_mid").position.x, base.transform.Find("clarity_high").position.x);
-        this.Menus[3] = new UIProcess_Setting.SettingButton(3, 0, base.transform.Find("quality_low").gameObject, base.transform.Find("quality_low").position.x, base.transform.Find("quality_mid").position.x, base.transform.Find("quality_high").position.x);
+        this.Menus[0] = new SettingButton(0, 0, base.transform.Find("music_pointer").gameObject, minX, maxX);
+        this.Menus[1] = new SettingButton(1, 0, base.transform.Find("sound_pointer").gameObject, minX, maxX);
+        this.Menus[2] = new SettingButton(2, 0, base.transform.Find("clarity_low").gameObject, base.transform.Find("clarity_low").position.x, base.transform.Find("clarity_mid").position.x, base.transform.Find("clarity_high").position.x);
+        this.Menus[3] = new SettingButton(3, 0, base.transform.Find("quality_low").gameObject, base.transform.Find("quality_low").position.x, base.transform.Find("quality_mid").position.x, base.transform.Find("quality_high").position.x);
         base.transform.Find("clarity_mid").gameObject.SetActive(false);
         base.transform.Find("clarity_high").gameObject.SetActive(false);
         base.transform.Find("quality_mid").gameObject.SetActive(false);
         base.transform.Find("quality_high").gameObject.SetActive(false);
-        for (int i = 0; i < (int)this.Menus.Length; i++)
+        for (int i = 0; i < this.Menus.Length; i++)
         {
             if (this.MaxRow < this.Menus[i].Row)
             {
@@ -287,7 +283,7 @@ public class UIProcess_Setting : UIProcess_Base
     public override void Show()
     {
         base.Show();
-        for (int i = 0; i < (int)this.Menus.Length; i++)
+        for (int i = 0; i < this.Menus.Length; i++)
         {
             this.Menus[i].SetSelected(false);
         }
@@ -297,8 +293,8 @@ public class UIProcess_Setting : UIProcess_Base
         this.MenuColumn = 0;
         this.ShowMusicLevel(SoundProcess.MusicLevel);
         this.ShowSoundLevel(SoundProcess.SoundLevel);
-        this.ShowQualityLevel((float)GlobalSetting.QualityLevel);
-        this.ShowResolutionLevel((float)GlobalSetting.ResolutionLevel);
+        this.ShowQualityLevel(GlobalSetting.QualityLevel);
+        this.ShowResolutionLevel(GlobalSetting.ResolutionLevel);
         this.OldResolutionLevel = GlobalSetting.ResolutionLevel;
         this.OldQualityLevel = GlobalSetting.QualityLevel;
         this.OldMusicLevel = SoundProcess.MusicLevel;

@@ -779,7 +779,7 @@ public class ServerGameProcess
         }
         else
         {
-            int ItemSize = (int)((float)itemdata.Size * PathData.ItemSizeRate);
+            int ItemSize = (int)(itemdata.Size * PathData.ItemSizeRate);
 
             string CatchFID = string.Empty;
 
@@ -795,7 +795,7 @@ public class ServerGameProcess
                 if (f.IsActive)
                 {
                     PathPostion fp = f.Path.GetNowPostion(gametime);
-                    int FishSize = (int)((float)f.Size * PathData.ItemSizeRate);
+                    int FishSize = (int)(f.Size * PathData.ItemSizeRate);
 
                     float range = PathPostion.OverlapRate(p.NowPostion, ItemSize, fp, FishSize);
                     

@@ -334,9 +334,9 @@ public class UIProcess_Shop : UIProcess_Base
                 ItemCountNumber[i].SetNumber(GetUserItemCount(item.ShopID).ToString() + "#");
 
                 NameObjects[i].renderer.enabled = true;
-                NameObjects[i].renderer.material.mainTexture = (Texture)GetPicture("item/name_" + item.ItemID.ToString("00"));
+                NameObjects[i].renderer.material.mainTexture = GetPicture("item/name_" + item.ItemID.ToString("00"));
                 IconObjects[i].renderer.enabled = true;
-                IconObjects[i].renderer.material.mainTexture = (Texture)GetPicture("item/icon_" + item.ItemID.ToString("00"));
+                IconObjects[i].renderer.material.mainTexture = GetPicture("item/icon_" + item.ItemID.ToString("00"));
             }
         }
     }

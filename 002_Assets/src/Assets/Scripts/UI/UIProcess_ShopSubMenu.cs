@@ -51,7 +51,7 @@ public class UIProcess_ShopSubMenu : UIProcess_Base
     public override void Show()
     {
         base.Show();
-        ItemNameObject.renderer.material.mainTexture = (Texture)GetPicture("item/name_" + Item.ItemID.ToString("00"));
+        ItemNameObject.renderer.material.mainTexture = GetPicture("item/name_" + Item.ItemID.ToString("00"));
         IsOK = false;
         SetItemCount(1);
         MenuRow = 0;
