@@ -174,7 +174,7 @@ public class PlayerProcess : MonoBehaviour
             else
             {
                 IsItemUsing = false;
-                if (Player.NowItemID == 5) // 星跡
+                if (Player.NowItemID == (int)ItemType.PassiveBinding) // 星跡
                     StartCoroutine(ShowItemEffectThred());// 執行星跡的碰撞效果
             }
         }

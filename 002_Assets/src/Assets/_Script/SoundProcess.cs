@@ -42,7 +42,7 @@ public class SoundProcess : MonoBehaviour
         }
 
         //--- 音效 AudioSource ---
-        for (int i = Audios.Count; i <= 9; i++)
+        for (int i = Audios.Count; i <= (int)SoundType.Max; i++)
         {
             AudioSource audio = gameObject.AddComponent<AudioSource>();
             audio.loop = false;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DyCommonData;
 
 public class UIProcess_ChooseMode : UIProcess_Base {    
     //--------------------------------------------------------------------
@@ -27,11 +28,11 @@ public class UIProcess_ChooseMode : UIProcess_Base {
         if (Index == 0) {
             IsOK = true;
             SoundProcess.SoundPlay(SoundType.MenuSound, "voc_menu_ok");
-            GameProcess.GameMode = 1;
+            GameProcess.GameMode = (int)GameModeType.SinglePlayer;
         } else if (Index == 1) {
             IsOK = true;
             SoundProcess.SoundPlay(SoundType.MenuSound, "voc_menu_ok");
-            GameProcess.GameMode = 2;
+            GameProcess.GameMode = (int)GameModeType.DualPlayer;
         } else if (Index == 2) {
             SoundProcess.SoundPlay(SoundType.MenuSound, "voc_menu_cancel");
         }

@@ -175,7 +175,7 @@ public class UIProcess_Gaming : UIProcess_Base {
     }
     //--------------------------------------------------------------------
     public static void ShowShopMenu() {
-        Me.SetSubMenu(UIProcess.MenuProcess[7]);
+        Me.SetSubMenu(UIProcess.MenuProcess[(int)UIMenuType.Shop]);
         Me.SubMenu.Show();        
     }
     public static bool IsShowShopMenu() {

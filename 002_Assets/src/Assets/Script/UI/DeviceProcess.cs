@@ -1,4 +1,5 @@
 using UnityEngine;
+using DyCommonData;
 
 // 检查游戏模式所需的控制器是否已连接, 否则显示设备画面
 public class DeviceProcess : MonoBehaviour
@@ -31,7 +32,7 @@ public class DeviceProcess : MonoBehaviour
         int ID = 0;
         if (GameFifo.Devices[1].Status != enumDeviceStatus.Connect)
             ID = 1;
-        else if (GameProcess.GameMode == 2 && GameFifo.Devices[2].Status != enumDeviceStatus.Connect)
+        else if (GameProcess.GameMode == (int)GameModeType.DualPlayer && GameFifo.Devices[2].Status != enumDeviceStatus.Connect)
             ID = 2;
 
         if (ID == 0)
@@ -44,7 +45,7 @@ public class DeviceProcess : MonoBehaviour
         {
             IsEnabled = true;
             ShowDeviceID = 0;
-            ProcessType = GameProcess.GameMode == 2 ? EnumDeviceProcessType.Double : EnumDeviceProcessType.Single;
+            ProcessType = GameProcess.GameMode == (int)GameModeType.DualPlayer ? EnumDeviceProcessType.Double : EnumDeviceProcessType.Single;
             UIProcess_Device.SetVisabled(true);
         }
         if (ShowDeviceID != ID)

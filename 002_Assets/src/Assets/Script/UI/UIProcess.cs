@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using DyCommonData;
 
 public class UIProcess : MonoBehaviour
 {
@@ -72,7 +73,7 @@ public class UIProcess : MonoBehaviour
             ChoosePlayerID = 0;
 
             DeviceProcess.IsPassCheck = false;
-            GameProcess.GameMode = 1;
+            GameProcess.GameMode = (int)GameModeType.SinglePlayer;
             GameFifo.SendDevMsg(1, "SetAsPlayDev");
             GameFifo.SendDevMsg(2, "SetAsPlayDev");
             if (GameProcess.User.Name != string.Empty)
@@ -239,7 +240,7 @@ public class UIProcess : MonoBehaviour
 
         IsRunCheckFIFO = true;
         FifoCmd = GameFifo.GetMsg();
-        if (GameProcess.IsEnabled == true && GameProcess.GameMode == 1)
+        if (GameProcess.IsEnabled == true && GameProcess.GameMode == (int)GameModeType.SinglePlayer)
             FifoCmd = GameFifo.Devices[1].FifoMessage;
 
         if (Time.realtimeSinceStartup < ChangeMenuTime + 0.3f)
@@ -379,7 +380,7 @@ public class UIProcess : MonoBehaviour
                 GameObject work = (GameObject)Instantiate(Resources.Load("PrefabUI/" + sPrefabName));
                 work.name = sPrefabName;
                 work.transform.parent = gameObject.transform;
-                if (i != 3)
+                if (i != (int)UIMenuType.Device)
                     UITool.SetObjectActive(work, true);
                 UITool.SetObjectActive(work, false);
 

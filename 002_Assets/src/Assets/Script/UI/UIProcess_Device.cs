@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using DyCommonData;
 
 public class UIProcess_Device : UIProcess_Base
 {
@@ -48,7 +49,7 @@ public class UIProcess_Device : UIProcess_Base
             if (UIProcess_ChooseMode.IsOK == true)
             {
                 UIProcess_ChooseMode.IsOK = false;
-                GameProcess.GameMode = 1;
+                GameProcess.GameMode = (int)GameModeType.SinglePlayer;
                 DeviceProcess.SetProcessType(EnumDeviceProcessType.None);
                 return -1;
             }

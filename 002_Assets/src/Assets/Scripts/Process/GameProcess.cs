@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using DyCommonData;
 
 
 public class GameProcess : MonoBehaviour
@@ -14,7 +15,7 @@ public class GameProcess : MonoBehaviour
     public static int ShopButtonSize = 80;
 
     public static bool IsEnabled = false;
-    public static int GameMode = 1;
+    public static int GameMode = (int)GameModeType.SinglePlayer;
     public static int NowPlayerIndex = 1;
     public static GameStep NowGameStep = GameStep.None;
 
@@ -94,7 +95,7 @@ public class GameProcess : MonoBehaviour
             PlayerDatas[1].ID = 1;
         }
         // 玩家数据2
-        if (GameMode == 1 || PlayerDatas[2] == null)
+        if (GameMode == (int)GameModeType.SinglePlayer || PlayerDatas[2] == null)
         {
             PlayerDatas[2] = new PlayerData();
             PlayerDatas[2].ID = 2;
@@ -138,7 +139,7 @@ public class GameProcess : MonoBehaviour
         {
             return;
         }
-        if (GameMode >= 1)
+        if (GameMode >= (int)GameModeType.SinglePlayer)
         {
             string Cmd = GameFifo.Devices[1].FifoMessage;
             if (Cmd == "Back" || Cmd == "Menu")
@@ -150,7 +151,7 @@ public class GameProcess : MonoBehaviour
                 Players[1].Run(Cmd);
             }
         }
-        if (GameMode == 2)
+        if (GameMode == (int)GameModeType.DualPlayer)
         {
             string Cmd = GameFifo.Devices[2].FifoMessage;
             if (Cmd == "Back" || Cmd == "Menu")
@@ -222,13 +223,13 @@ public class GameProcess : MonoBehaviour
                 f.Move(SystemTime);
             }
 
-            if (GameMode >= 1)
+            if (GameMode >= (int)GameModeType.SinglePlayer)
             {
                 UIProcess.SetScore(PlayerDatas[1]);
                 Players[1].ShowItem();
                 UIProcess_Gaming.IsAtShopButton = Players[1].IsAtShopButton;
             }
-            if (GameMode >= 2)
+            if (GameMode >= (int)GameModeType.DualPlayer)
             {
                 UIProcess.SetScore(PlayerDatas[2]);
                 Players[2].ShowItem();
@@ -298,14 +299,14 @@ public class GameProcess : MonoBehaviour
             {
                 continue;
             }
-            if (p.NowItemHP > 0 && p.NowItemID != 5)
+            if (p.NowItemHP > 0 && p.NowItemID != (int)ItemType.PassiveBinding)
             {
                 IsNoItem = false;
                 break;
             }
             for (int ic = 0; ic < p.Items.Length; ic ++)
             {
-                if (p.Items[ic].ItemID == 5)
+                if (p.Items[ic].ItemID == (int)ItemType.PassiveBinding)
                 {
                     continue;
                 }

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 using DyGameClientLib;
+using DyCommonData;
 
 public class ServerGameProcess
 {
@@ -70,7 +71,7 @@ public class ServerGameProcess
     public int FishCount = 0;
     public int PlayerCount = 0;
 
-    public int GameMode = 1;
+    public int GameMode = (int)GameModeType.SinglePlayer;
     public int MaxGameTime = 6 * 1000;
     public int NextWorkTime = 0;
     public int WorkWaitTime = 200;
@@ -98,12 +99,12 @@ public class ServerGameProcess
     private void SetGameMode(int mode)
     {
         GameMode = mode;
-        if (GameMode == 1)
+        if (GameMode == (int)GameModeType.SinglePlayer)
         {
             MaxGameTime = 90 * 1000;
             PlayerCount = 1;
         }
-        else if (GameMode == 2)
+        else if (GameMode == (int)GameModeType.DualPlayer)
         {
             MaxGameTime = 90 * 1000;
             PlayerCount = 2;
@@ -122,12 +123,12 @@ public class ServerGameProcess
         GameInitlize();
 
         Users[1].Backup();
-        if (GameMode == 1)
+        if (GameMode == (int)GameModeType.SinglePlayer)
         {
             AddPlayer(1, Users[1]);
             UpdatePlayer(1);
         }
-        else if (GameMode == 2)
+        else if (GameMode == (int)GameModeType.DualPlayer)
         {
             AddPlayer(1, Users[1]);
             AddPlayer(2, Users[1]);
@@ -424,11 +425,11 @@ public class ServerGameProcess
                 user.IsNewUser = true;
                 user.ID = UserID;
                 user.Items = new ItemData[5];
-                user.Items[0] = new ItemData(1, 1, 9, 0, 0);
-                user.Items[1] = new ItemData(2, 2, 9, 0, 0);
-                user.Items[2] = new ItemData(3, 3, 0, 0, 0);
-                user.Items[3] = new ItemData(4, 4, 0, 0, 0);
-                user.Items[4] = new ItemData(5, 5, 0, 0, 0);
+                user.Items[0] = new ItemData((int)ItemType.ReturnTicket, (int)ItemType.ReturnTicket, 9, 0, 0);
+                user.Items[1] = new ItemData((int)ItemType.SpeedUp, (int)ItemType.SpeedUp, 9, 0, 0);
+                user.Items[2] = new ItemData((int)ItemType.SpeedDown, (int)ItemType.SpeedDown, 0, 0, 0);
+                user.Items[3] = new ItemData((int)ItemType.ActiveBinding, (int)ItemType.ActiveBinding, 0, 0, 0);
+                user.Items[4] = new ItemData((int)ItemType.PassiveBinding, (int)ItemType.PassiveBinding, 0, 0, 0);
                 if (!OnAddUserData(user))
                 {
                     throw new System.Exception(string.Empty);
@@ -769,7 +770,7 @@ public class ServerGameProcess
 
         int AllConsumeHP = p.NowItemHP;
 
-        if (item.ItemID == 5)
+        if (item.ItemID == (int)ItemType.PassiveBinding)
         {
             FishData f = Fishs.CreateFish(Fishs.SeahorseBossID, SystemTime + 3000);
             if (f == null) return;

@@ -183,7 +183,7 @@ public class UIProcess_Shop : UIProcess_Base
         else if (Index == 9)
         {
             SoundProcess.SoundPlay(SoundType.MenuSound, "voc_rules");
-            SetSubMenu(UIProcess.MenuProcess[13]);
+            SetSubMenu(UIProcess.MenuProcess[(int)UIMenuType.Help]);
             SubMenu.Show();
         }
         else if (Menus[Index].Row == 1)  //商品列表内商品
