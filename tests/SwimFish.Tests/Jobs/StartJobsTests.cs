@@ -1,7 +1,7 @@
 using System;
 using Xunit;
 
-// Issue 6's jobs, each through the game's own start on the stand-ins: the start, the nickname, the bonus, exit,
+// The game's start and what follows it, each through the game's own start on the stand-ins: the start, the nickname, the bonus, exit,
 // the controller screen and a lost server.
 public class StartJobsTests
 {

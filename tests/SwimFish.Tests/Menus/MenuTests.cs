@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Xunit;
 
-// Issue 8: the shop (main menu and in a game), settings, ranking and rules, through the game's own start.
+// The menus: the shop (main menu and in a game), settings, ranking and rules, through the game's own start.
 public class MenuTests
 {
     const string Shop = "UIProcess/UI_Shop/";

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 7's jobs, each through the game's own start on the stand-ins: one player, two players, leaving early,
+// Games played, each through the game's own start on the stand-ins: one player, two players, leaving early,
 // out of nets, the net called 05.
 public class PlayJobsTests
 {
