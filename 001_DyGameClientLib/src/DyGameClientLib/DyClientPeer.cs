@@ -179,7 +179,7 @@ namespace DyGameClientLib
             SendPackage(operationRequest);
         }
 
-        #region IphoteListener的实现方法
+        #region IPhotonPeerListener的实现方法
 
         public void DebugReturn(DebugLevel level, string message)
         {
